@@ -31,6 +31,12 @@ namespace RallaTor.Controls
         object objView;
 
         /// <summary>
+        /// The editor that the item serves at the moment: the sender of its last ButtonClick,
+        /// KeyDown or Validating event.
+        /// </summary>
+        DevExpress.XtraEditors.ButtonEdit actEditor;
+
+        /// <summary>
         /// Copied into e.Cancel on every Validating event. Setting it to true keeps focus in the
         /// cell.
         /// </summary>
@@ -157,6 +163,7 @@ namespace RallaTor.Controls
 
         private void LLRepAdvancedList_ButtonClick(object sender, DevControlsCollections.ButtonPressedEventArgs e)
         {
+            actEditor = (DevExpress.XtraEditors.ButtonEdit)sender;
             // Only a button of kind Close opens the dialog. Buttons of other kinds do nothing
             // here.
             if (e.Button.Kind == DevControlsCollections.ButtonPredefines.Close)
@@ -224,6 +231,7 @@ namespace RallaTor.Controls
 
         private void LLRepAdvancedList_KeyDown(object sender, KeyEventArgs e)
         {
+            actEditor = (DevExpress.XtraEditors.ButtonEdit)sender;
             switch (e.KeyCode)
             {
                 case Keys.Return:
@@ -248,6 +256,7 @@ namespace RallaTor.Controls
         /// </summary>
         private void LLRepAdvancedList_Validating(object sender, ComponentModel.CancelEventArgs e)
         {
+            actEditor = (DevExpress.XtraEditors.ButtonEdit)sender;
             if (this.actEditor.EditValue.ObjToStr() != "")
                 GetRow();
             else

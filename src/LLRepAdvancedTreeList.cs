@@ -29,6 +29,12 @@ namespace RallaTor.Controls
 
         object objView;
 
+        /// <summary>
+        /// The editor that the item serves at the moment: the sender of its last ButtonClick,
+        /// KeyDown or Validating event.
+        /// </summary>
+        DevExpress.XtraEditors.ButtonEdit actEditor;
+
 
 
         public LLRepAdvancedTreeList()
@@ -159,6 +165,7 @@ namespace RallaTor.Controls
 
         private void LLRepAdvancedTreeList_ButtonClick(object sender, DevControlsCollections.ButtonPressedEventArgs e)
         {
+            actEditor = (DevExpress.XtraEditors.ButtonEdit)sender;
             OpenListOfValues();
         }
 
@@ -215,9 +222,10 @@ namespace RallaTor.Controls
 
         private void LLRepAdvancedTreeList_KeyDown(object sender, KeyEventArgs e)
         {
+            actEditor = (DevExpress.XtraEditors.ButtonEdit)sender;
             switch (e.KeyCode)
             {
-                // Return does nothing here. getRow has no caller in this class.
+                // Return does nothing here. The lookup runs on Validating instead.
                 case Keys.Return:
                     break;
                 case Keys.F4:
@@ -230,14 +238,17 @@ namespace RallaTor.Controls
         }
 
         /// <summary>
-        /// Only normalises empty input to null. Non-empty text is left as typed, with no lookup.
+        /// An empty value becomes null and does not query. Anything else is looked up.
         /// </summary>
         private void LLRepAdvancedTreeList_Validating(object sender, ComponentModel.CancelEventArgs e)
         {
+            actEditor = (DevExpress.XtraEditors.ButtonEdit)sender;
             if (!(this.actEditor.EditValue.ObjToStr() != ""))
             {
                 this.actEditor.EditValue = null;
             }
+            else
+                getRow();
         }
     }
 }
