@@ -113,10 +113,6 @@ namespace RallaTor.Controls
                 if(item.Caption == "Display")
                 {
                     dlg.Grid.PreviewFieldName = item.ColumnName;
-                    // The Display column's caption is reset to its column name. This changes the
-                    // shared table, so a later opening of the dialog no longer finds "Display" by
-                    // caption.
-                    item.Caption = item.ColumnName;
                 }
             }
             // Columns are built from the table schema before the data is attached.

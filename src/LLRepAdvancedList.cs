@@ -196,6 +196,7 @@ namespace RallaTor.Controls
                                                  "=",
                                                  value);
                 externPList = cond;
+                oldExternPList = null;
             }
             else
             {
@@ -210,8 +211,7 @@ namespace RallaTor.Controls
             dlg.llToolbar.SetDataBinding(dlg.dataView);
             dlg.llToolbar.Open(bllInstance, connectionName, externPList);
             dlg.Grid.DataSource = dlg.dataView;
-            // Without base params, oldExternPList is still what an earlier call left there, often
-            // null. The next lookup then starts from that value.
+            // Without base params, oldExternPList is null, so the caller's null comes back.
             externPList = oldExternPList;
             if (dlg.BindingContext[dlg.dataView].Count > 0)
             {

@@ -188,6 +188,7 @@ namespace RallaTor.Controls
                                                  "=",
                                                  value);
                 externPList = cond;
+                oldExternPList = null;
             }
             else
             {
@@ -205,8 +206,7 @@ namespace RallaTor.Controls
 
             dlg.Grid.DataSource = dlg.dataView;
 
-            // This restores the clone from this call or from an earlier one. When externPList
-            // started out null, the saved value from a previous call comes back instead.
+            // This restores the clone from this call, or null when externPList started out null.
             externPList = oldExternPList;
             if (dlg.BindingContext[dlg.dataView].Count > 0)
             {
