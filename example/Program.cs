@@ -54,11 +54,11 @@ namespace RallaTor.Example
             IBLL bll = new ExampleBll();
 
             LLAdvancedList list = new LLAdvancedList { BllInstance = bll };
-            list.AfterGetRow += (sender, e) => Picked("LLAdvancedList", e.Row == null ? "no row" : string.Join(", ", e.Row.ItemArray));
+            list.AfterGetRow += RowPicked;
             Add("LLAdvancedList (Code)", list, ExampleBll.Codes, "Code", null);
 
             LLAdvancedTreeList tree = new LLAdvancedTreeList { BllInstance = bll };
-            tree.AfterGetRow += (sender, e) => Picked("LLAdvancedTreeList", e.Row == null ? "no row" : string.Join(", ", e.Row.ItemArray));
+            tree.AfterGetRow += RowPicked;
             Add("LLAdvancedTreeList (Id)", tree, ExampleBll.Tree, "Id", null);
 
             LLRepAdvancedList repList = new LLRepAdvancedList { BllInstance = bll, QueryName = "Codes" };
@@ -90,6 +90,11 @@ namespace RallaTor.Example
             editor.Width = 200;
             panel.Controls.Add(new Label { Text = caption, AutoSize = true });
             panel.Controls.Add(editor);
+        }
+
+        void RowPicked(object sender, AdvancedListEventArgs e)
+        {
+            Picked(sender.GetType().Name, e.Row == null ? "no row" : string.Join(", ", e.Row.ItemArray));
         }
 
         void Picked(string editor, string row)
