@@ -203,7 +203,8 @@ namespace RallaTor.Controls
             switch (e.KeyCode)
             {
                 case Keys.Return:
-                    GetRow();
+                    if (this.EditValue.ObjToStr() != "")
+                        GetRow();
                     break;
                 case Keys.F4:
                     OpenListOfValues();

@@ -76,11 +76,12 @@ namespace RallaTor.Controls.Tests
         }
 
         [Fact]
-        public void LeavingAnEmptyFieldGivesNullAndAnUnmatchedOneNoRow()
+        public void AnEmptyFieldGivesNullWithNoLookupAndAnUnmatchedOneNoRow()
         {
             editor.EditValue = "";
             Ui.Leave(editor);
             Assert.Null(editor.EditValue);
+            Ui.Key(editor, Keys.Return);
             Assert.Empty(bll.Filters);
 
             editor.Text = "Z";
