@@ -93,9 +93,8 @@ namespace RallaTor.Controls
             if (!loaded)
                 LoadConfig();
 
-                // If the config did not load, state may be null here, and the comparison then
-                // throws.
-                if (state.ToUpper() != "OFF")
+                // If the config still did not load, nothing is written.
+                if (loaded && state.ToUpper() != "OFF")
                 {
 
                     // With ONLY_ERRORS, only the errorType "ERROR" is written. Any other unknown

@@ -46,6 +46,10 @@ namespace RallaTor.Controls.Tests
             LogWithState("OFF", dir + "off.log").WriteLog("ERROR", "off");
             Assert.False(File.Exists(dir + "off.log"));
 
+            File.WriteAllText(dir + "EventLog.xml", "not a config");
+            new LLEventLog(dir).WriteLog("ERROR", "no config");
+            Assert.Empty(Directory.GetFiles(dir, "*.log"));
+
             LLEventLog log = LogWithState("ONLY_ERRORS", dir + "errors.log");
             log.WriteLog("INFO", "skipped");
             log.WriteLog(new InvalidOperationException("broken"));
