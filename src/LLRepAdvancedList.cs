@@ -173,8 +173,8 @@ namespace RallaTor.Controls
         }
 
         /// <summary>
-        /// When a base QueryParams exists, a clone is saved and the equality condition is added to
-        /// the live object. Restoring afterwards points externPList back at that clone.
+        /// When a base QueryParams exists, the equality condition is added to a clone of it, and the
+        /// caller's object, untouched, is put back afterwards.
         /// </summary>
         public void GetRow()
         {
@@ -200,7 +200,8 @@ namespace RallaTor.Controls
             }
             else
             {
-                oldExternPList = externPList.Clone();
+                oldExternPList = externPList;
+                externPList = externPList.Clone();
                 externPList.AddRecursiveConditionParam(QueryParams.PredefinedTags.AllToolbarsTag,
                                                      "AND",
                                                      field,

@@ -192,7 +192,8 @@ namespace RallaTor.Controls
             }
             else
             {
-                oldExternPList = externPList.Clone();
+                oldExternPList = externPList;
+                externPList = externPList.Clone();
                 externPList.AddRecursiveConditionParam(QueryParams.PredefinedTags.AllToolbarsTag,
                                                      "AND",
                                                      field,
@@ -206,7 +207,7 @@ namespace RallaTor.Controls
 
             dlg.Grid.DataSource = dlg.dataView;
 
-            // This restores the clone from this call, or null when externPList started out null.
+            // This restores the caller's QueryParams, or null when externPList started out null.
             externPList = oldExternPList;
             if (dlg.BindingContext[dlg.dataView].Count > 0)
             {

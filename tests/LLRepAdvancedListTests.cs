@@ -62,7 +62,8 @@ namespace RallaTor.Controls.Tests
             Assert.Equal("Kind = 'A' AND Code = 'b'", bll.Filters.Last());
             Assert.Equal("B", editor.EditValue);
             Assert.Equal("Beta", editor.Tag);
-            Assert.Equal("Kind = 'A'", item.QueryParams.GetFilterText());
+            Assert.Same(kindA, item.QueryParams);
+            Assert.Equal("Kind = 'A'", kindA.GetFilterText());
 
             item.QueryParams = null;
             editor.Text = "C";

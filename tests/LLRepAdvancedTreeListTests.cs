@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
+using RallaTor.Model;
 using Xunit;
 
 namespace RallaTor.Controls.Tests
@@ -50,10 +51,17 @@ namespace RallaTor.Controls.Tests
             Assert.Equal("Left", editor.Tag);
             Assert.Equal(1, picked);
 
+            QueryParams none = new QueryParams();
+            item.QueryParams = none;
+            editor.Text = "3";
+            Ui.Leave(editor);
+            Assert.Same(none, item.QueryParams);
+            Assert.Equal("", none.GetFilterText());
+
             editor.EditValue = "";
             Ui.Leave(editor);
             Assert.Null(editor.EditValue);
-            Assert.Single(bll.Filters);
+            Assert.Equal(2, bll.Filters.Count);
         }
     }
 }
