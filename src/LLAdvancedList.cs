@@ -129,6 +129,7 @@ namespace RallaTor.Controls
                 this.Tag = oldTag;
                 this.EditValue = oldEditValue;
             }
+            dlg.Dispose();
         }
 
         private void LLAdvancedList_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
@@ -196,6 +197,7 @@ namespace RallaTor.Controls
                     ea.Row = current.Row;
                 AfterGetRow(this, ea);
             }
+            dlg.Dispose();
         }
 
         private void LLAdvancedList_KeyDown(object sender, KeyEventArgs e)

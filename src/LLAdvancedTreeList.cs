@@ -144,6 +144,7 @@ namespace RallaTor.Controls
                 this.Tag = oldTag;
                 this.EditValue = oldEditValue;
             }
+            dlg.Dispose();
         }
 
         private void LLAdvancedTreeList_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
@@ -194,6 +195,7 @@ namespace RallaTor.Controls
                     ea.Row = current.Row;
                 AfterGetRow(this, ea);
             }
+            dlg.Dispose();
         }
 
         private void LLAdvancedTreeList_KeyDown(object sender, KeyEventArgs e)

@@ -129,6 +129,8 @@ namespace RallaTor.Controls
             oldEditValue = this.actEditor.EditValue;
             oldTag = this.actEditor.Tag;
 
+            if (dlg != null)
+                dlg.Dispose();
             dlg = new dlgAdvancedList();
 
             dlg.dataView = this.actEditor.DataBindings["EditValue"].DataSource as DataView;
@@ -182,6 +184,8 @@ namespace RallaTor.Controls
             {
                 BeforeButtonClick();
             }
+            if (dlg != null)
+                dlg.Dispose();
             dlg = new dlgAdvancedList();
             String field = this.actEditor.DataBindings["EditValue"].BindingMemberInfo.BindingField.ToString();
             // Single quotes are doubled in the literal. For example, x'y becomes 'x''y'.

@@ -113,6 +113,8 @@ namespace RallaTor.Controls
             oldEditValue = this.actEditor.EditValue;
             oldTag = this.actEditor.Tag;
 
+            if (dlg != null)
+                dlg.Dispose();
             dlg = new dlgAdvancedTreeList();
             dlg.dataView = this.actEditor.DataBindings["EditValue"].DataSource as DataView;
             dlg.dataView.Table.Clear();
@@ -175,6 +177,8 @@ namespace RallaTor.Controls
         /// </summary>
         private void getRow()
         {
+            if (dlg != null)
+                dlg.Dispose();
             dlg = new dlgAdvancedTreeList();
             String field = this.actEditor.DataBindings["EditValue"].BindingMemberInfo.BindingField.ToString();
             String value = "'" + this.actEditor.EditValue.ToString().Replace("'", "''") + "'";

@@ -91,6 +91,12 @@ namespace DevExpress.XtraTreeList
             EndUpdate();
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) DataSource = null;
+            base.Dispose(disposing);
+        }
+
         /// <summary>The selected node's row becomes the current row of the view.</summary>
         protected override void OnAfterSelect(TreeViewEventArgs e)
         {

@@ -26,11 +26,11 @@ namespace RallaTor.Controls.Tests
             Ui.CancelRestores(editor, () => editor.PerformClick(editor.Properties.Buttons[0]));
             Assert.Empty(found);
 
-            TreeNodeCollection roots = null;
+            TreeNode[] roots = null;
             Ui.Answer(dlg =>
             {
                 DevExpress.XtraTreeList.TreeList tree = ((dlgAdvancedTreeList)dlg).Grid;
-                roots = tree.Nodes;
+                roots = tree.Nodes.Cast<TreeNode>().ToArray();
                 tree.SelectedNode = roots[0].Nodes[1];
                 dlg.AcceptButton.PerformClick();
             });
