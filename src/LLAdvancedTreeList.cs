@@ -158,7 +158,7 @@ namespace RallaTor.Controls
         /// </summary>
         private void getRow()
         {
-            QueryParams oldstressTest = externPList;
+            QueryParams oldParams = externPList;
 
             String field = this.DataBindings["EditValue"].BindingMemberInfo.BindingField.ToString();
 
@@ -180,7 +180,7 @@ namespace RallaTor.Controls
 
             // The external parameters are restored after the load, so the equality filter applies
             // to this lookup only.
-            externPList = oldstressTest;
+            externPList = oldParams;
             DataRowView current = null;
             if (dlg.BindingContext[dlg.dataView].Count > 0)
             {
