@@ -59,7 +59,7 @@ namespace RallaTor.Controls
             }
             base.Dispose(disposing);
         }
-        #region Kodi i Designerit l#j
+        #region Kodi i Designerit LLRepAdvancedList
 
         /// <summary> 
         /// Metoda Required per mbshtetje te Designerit - nuk modifikohet 
