@@ -248,7 +248,7 @@ namespace RallaTor.Controls
         private void LLRepAdvancedTreeList_Validating(object sender, ComponentModel.CancelEventArgs e)
         {
             actEditor = (DevExpress.XtraEditors.ButtonEdit)sender;
-            if (!(this.actEditor.EditValue.ObjToStr() != ""))
+            if (this.actEditor.EditValue.ObjToStr() == "")
             {
                 this.actEditor.EditValue = null;
             }
