@@ -146,7 +146,7 @@ namespace RallaTor.Controls
             // qpResult is reset so that a BeforeGetRow handler can set QPResult to supply its own
             // query. If no handler sets it, the default equality filter is used.
             qpResult = null;
-            String field = this.DataBindings["EditValue"].BindingMemberInfo.BindingField.ToString();
+            String field = this.DataBindings["EditValue"].BindingMemberInfo.BindingField;
             // The value is quoted as a string literal, and embedded single quotes are doubled. For
             // example, O'Neil becomes 'O''Neil'.
             String value = "'" + this.EditValue.ToString().Replace("'", "''") + "'";

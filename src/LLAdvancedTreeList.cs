@@ -160,7 +160,7 @@ namespace RallaTor.Controls
         {
             QueryParams oldParams = externPList;
 
-            String field = this.DataBindings["EditValue"].BindingMemberInfo.BindingField.ToString();
+            String field = this.DataBindings["EditValue"].BindingMemberInfo.BindingField;
 
             QueryParams cond = new QueryParams();
             // Single quotes are doubled inside the literal. For example, a'b becomes 'a''b'.

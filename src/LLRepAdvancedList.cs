@@ -3,7 +3,6 @@ using System.Data;
 using DevExpress.XtraEditors.Repository;
 using RallaTor.Utils;
 using ComponentModel = System.ComponentModel;
-using Data = System.Data;
 using DevControlsCollections = DevExpress.XtraEditors.Controls;
 using RallaTor.Model;
 using System.Windows.Forms;
@@ -187,7 +186,7 @@ namespace RallaTor.Controls
             if (dlg != null)
                 dlg.Dispose();
             dlg = new dlgAdvancedList();
-            String field = this.actEditor.DataBindings["EditValue"].BindingMemberInfo.BindingField.ToString();
+            String field = this.actEditor.DataBindings["EditValue"].BindingMemberInfo.BindingField;
             // Single quotes are doubled in the literal. For example, x'y becomes 'x''y'.
             String value = "'" + this.actEditor.EditValue.ToString().Replace("'", "''") + "'";
 

@@ -3,7 +3,6 @@ using System.Data;
 using DevExpress.XtraEditors.Repository;
 using RallaTor.Utils;
 using ComponentModel = System.ComponentModel;
-using Data = System.Data;
 using DevControlsCollections = DevExpress.XtraEditors.Controls;
 using RallaTor.Model;
 using System.Windows.Forms;
@@ -123,7 +122,7 @@ namespace RallaTor.Controls
             dlg.llToolbar.SetDataBinding(dlg.dataView);
 
             //prezanton te dhenat ne treelist
-            foreach (Data.DataColumn item in dlg.dataView.Table.Columns)
+            foreach (DataColumn item in dlg.dataView.Table.Columns)
             {
                 if (item.Caption == "Key")
                 {
@@ -149,7 +148,7 @@ namespace RallaTor.Controls
                 // nothing raises no event.
                 if (dlg.BindingContext[dlg.dataView].Count > 0)
                 {
-                    Data.DataRowView current = this.dlg.BindingContext[this.dlg.dataView].Current as Data.DataRowView;
+                    DataRowView current = this.dlg.BindingContext[this.dlg.dataView].Current as DataRowView;
                     this.actEditor.EditValue = current.Row[this.actEditor.DataBindings["EditValue"].BindingMemberInfo.BindingField].ToString();
                     this.actEditor.Tag = current.Row[this.actEditor.DataBindings["Tag"].BindingMemberInfo.BindingField].ToString();
                     if (this.AfterButtonClick != null)
@@ -180,7 +179,7 @@ namespace RallaTor.Controls
             if (dlg != null)
                 dlg.Dispose();
             dlg = new dlgAdvancedTreeList();
-            String field = this.actEditor.DataBindings["EditValue"].BindingMemberInfo.BindingField.ToString();
+            String field = this.actEditor.DataBindings["EditValue"].BindingMemberInfo.BindingField;
             String value = "'" + this.actEditor.EditValue.ToString().Replace("'", "''") + "'";
 
             if (externPList == null)
