@@ -3,7 +3,7 @@ using System.Data;
 using DevExpress.XtraEditors.Repository;
 using RallaTor.Utils;
 using ComponentModel = System.ComponentModel;
-using DevControlsCollections = DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Controls;
 using RallaTor.Model;
 using System.Windows.Forms;
 
@@ -44,7 +44,7 @@ namespace RallaTor.Controls
         public LLRepAdvancedList()
         {
             this.InitializeComponent();
-            this.ButtonClick += new DevControlsCollections.ButtonPressedEventHandler(LLRepAdvancedList_ButtonClick);
+            this.ButtonClick += new ButtonPressedEventHandler(LLRepAdvancedList_ButtonClick);
         }
 
         protected override void Dispose(bool disposing)
@@ -162,12 +162,12 @@ namespace RallaTor.Controls
             }
         }
 
-        private void LLRepAdvancedList_ButtonClick(object sender, DevControlsCollections.ButtonPressedEventArgs e)
+        private void LLRepAdvancedList_ButtonClick(object sender, ButtonPressedEventArgs e)
         {
             actEditor = (DevExpress.XtraEditors.ButtonEdit)sender;
             // Only a button of kind Close opens the dialog. Buttons of other kinds do nothing
             // here.
-            if (e.Button.Kind == DevControlsCollections.ButtonPredefines.Close)
+            if (e.Button.Kind == ButtonPredefines.Close)
             {
                 OpenListOfValues();
             }

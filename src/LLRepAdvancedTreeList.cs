@@ -3,7 +3,7 @@ using System.Data;
 using DevExpress.XtraEditors.Repository;
 using RallaTor.Utils;
 using ComponentModel = System.ComponentModel;
-using DevControlsCollections = DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Controls;
 using RallaTor.Model;
 using System.Windows.Forms;
 
@@ -39,7 +39,7 @@ namespace RallaTor.Controls
         public LLRepAdvancedTreeList()
         {
             this.InitializeComponent();
-            this.ButtonClick += new DevControlsCollections.ButtonPressedEventHandler(LLRepAdvancedTreeList_ButtonClick);
+            this.ButtonClick += new ButtonPressedEventHandler(LLRepAdvancedTreeList_ButtonClick);
         }
 
         protected override void Dispose(bool disposing)
@@ -164,7 +164,7 @@ namespace RallaTor.Controls
             }
         }
 
-        private void LLRepAdvancedTreeList_ButtonClick(object sender, DevControlsCollections.ButtonPressedEventArgs e)
+        private void LLRepAdvancedTreeList_ButtonClick(object sender, ButtonPressedEventArgs e)
         {
             actEditor = (DevExpress.XtraEditors.ButtonEdit)sender;
             OpenListOfValues();
