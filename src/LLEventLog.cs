@@ -27,7 +27,7 @@ namespace RallaTor.Controls
         /// <summary>
         /// A file that is already larger than this (2 MB) is rolled over before the next write.
         /// </summary>
-        readonly long fileSize = 2097152; // 2MB
+        readonly long maxFileSize = 2097152; // 2MB
         string currentLog;
 
         public event OnLogEndedEventHandler OnLogEnded;
@@ -110,7 +110,7 @@ namespace RallaTor.Controls
 
                             // The size is checked before writing, so a file can grow past 2 MB by
                             // one entry.
-                            if (file.BaseStream.Length > fileSize)
+                            if (file.BaseStream.Length > maxFileSize)
                             {
                                 string oldLogName = currentLog;
                                 file.Close();
@@ -160,13 +160,13 @@ namespace RallaTor.Controls
         {
             if (currentLog == "")
             {
-                string date = ExeDir + "EventLog " + DateTime.Now.Year.ToString() + "-" + DateTime.Now.Month.ToString() +
+                string logName = ExeDir + "EventLog " + DateTime.Now.Year.ToString() + "-" + DateTime.Now.Month.ToString() +
                               "-" + DateTime.Now.Day.ToString() + " " + DateTime.Now.Hour.ToString() + "-" +
                               DateTime.Now.Minute.ToString() + "-" + DateTime.Now.Second.ToString() + ".log";
-                File.Create(date).Close();
+                File.Create(logName).Close();
 
-                ds.Config.Rows[0]["CurrentLog"] = date;
-                currentLog = date;
+                ds.Config.Rows[0]["CurrentLog"] = logName;
+                currentLog = logName;
 
                 // The new name is saved to disk so that a restart continues appending to the same
                 // file.
